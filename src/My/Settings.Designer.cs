@@ -17,7 +17,6 @@ namespace ValvoTra.My {
 namespace ValvoTra.My {
     
     
-    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
     internal sealed partial class MySettings {
