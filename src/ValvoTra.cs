@@ -188,15 +188,11 @@ namespace ValvoTra
 
         private void NwsEmlwatch_Changed(object sender, FileSystemEventArgs e)
         {
-            // The event field is read twice without a local copy, so a handler removed on another
-            // thread between the check and the call can leave it null.
-            if ((FilechangedEvent != null))
-                FilechangedEvent(e.FullPath.ToString(), e.Name.ToString());
+            FilechangedEvent?.Invoke(e.FullPath.ToString(), e.Name.ToString());
         }
         private void NwsEmlwatch_Created(object sender, FileSystemEventArgs e)
         {
-            if ((FilecreatedEvent != null))
-                FilecreatedEvent(e.FullPath.ToString(), e.Name.ToString());
+            FilecreatedEvent?.Invoke(e.FullPath.ToString(), e.Name.ToString());
         }
 
         /// <summary>
@@ -220,8 +216,7 @@ namespace ValvoTra
         }
         private void NwsEmlwatch_Renamed(object sender, RenamedEventArgs e)
         {
-            if ((FilerenamedEvent != null))
-                FilerenamedEvent(e.FullPath.ToString(), e.Name.ToString(), e.OldFullPath.ToString(), e.OldName);
+            FilerenamedEvent?.Invoke(e.FullPath.ToString(), e.Name.ToString(), e.OldFullPath.ToString(), e.OldName);
         }
     }
 }
