@@ -39,32 +39,32 @@ namespace ValvoTra
             {
                 // The handler delegates are rebuilt on every set; removal still works because
                 // delegates to the same instance method on the same target compare equal.
-                RenamedEventHandler value2 = new RenamedEventHandler(this.NwsEmlwatch_Renamed);
-                ErrorEventHandler value3 = new ErrorEventHandler(this.NwsEmlwatch_Error);
-                EventHandler value4 = new EventHandler(this.NwsEmlwatch_Disposed);
-                FileSystemEventHandler value5 = new FileSystemEventHandler(this.NwsEmlwatch_Deleted);
-                FileSystemEventHandler value6 = new FileSystemEventHandler(this.NwsEmlwatch_Created);
-                FileSystemEventHandler value7 = new FileSystemEventHandler(this.NwsEmlwatch_Changed);
+                RenamedEventHandler renamedHandler = new RenamedEventHandler(this.NwsEmlwatch_Renamed);
+                ErrorEventHandler errorHandler = new ErrorEventHandler(this.NwsEmlwatch_Error);
+                EventHandler disposedHandler = new EventHandler(this.NwsEmlwatch_Disposed);
+                FileSystemEventHandler deletedHandler = new FileSystemEventHandler(this.NwsEmlwatch_Deleted);
+                FileSystemEventHandler createdHandler = new FileSystemEventHandler(this.NwsEmlwatch_Created);
+                FileSystemEventHandler changedHandler = new FileSystemEventHandler(this.NwsEmlwatch_Changed);
                 // Handlers are detached from the old watcher before the swap so it cannot keep
                 // calling into this object after being replaced.
-                if ((_NwsEmlwatch != null))
+                if (_NwsEmlwatch != null)
                 {
-                    _NwsEmlwatch.Renamed -= value2;
-                    _NwsEmlwatch.Error -= value3;
-                    _NwsEmlwatch.Disposed -= value4;
-                    _NwsEmlwatch.Deleted -= value5;
-                    _NwsEmlwatch.Created -= value6;
-                    _NwsEmlwatch.Changed -= value7;
+                    _NwsEmlwatch.Renamed -= renamedHandler;
+                    _NwsEmlwatch.Error -= errorHandler;
+                    _NwsEmlwatch.Disposed -= disposedHandler;
+                    _NwsEmlwatch.Deleted -= deletedHandler;
+                    _NwsEmlwatch.Created -= createdHandler;
+                    _NwsEmlwatch.Changed -= changedHandler;
                 }
                 _NwsEmlwatch = value;
-                if ((_NwsEmlwatch != null))
+                if (_NwsEmlwatch != null)
                 {
-                    _NwsEmlwatch.Renamed += value2;
-                    _NwsEmlwatch.Error += value3;
-                    _NwsEmlwatch.Disposed += value4;
-                    _NwsEmlwatch.Deleted += value5;
-                    _NwsEmlwatch.Created += value6;
-                    _NwsEmlwatch.Changed += value7;
+                    _NwsEmlwatch.Renamed += renamedHandler;
+                    _NwsEmlwatch.Error += errorHandler;
+                    _NwsEmlwatch.Disposed += disposedHandler;
+                    _NwsEmlwatch.Deleted += deletedHandler;
+                    _NwsEmlwatch.Created += createdHandler;
+                    _NwsEmlwatch.Changed += changedHandler;
                 }
             }
         }
