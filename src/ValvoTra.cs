@@ -112,9 +112,9 @@ namespace ValvoTra
             // Hvem is called late-bound by name: whatever object is passed must expose a public
             // member named Filecreated taking two strings, or each create notification throws from
             // inside the watcher's callback.
-            FilecreatedEventHandler handler = (string a0, string a1) => { NewLateBinding.LateGet(Hvem, null, "Filecreated", new object[] {
-                a0,
-                a1}, null, null, new bool[] { true, true }); };
+            FilecreatedEventHandler handler = (string Fullpath, string Filename) => { NewLateBinding.LateGet(Hvem, null, "Filecreated", new object[] {
+                Fullpath,
+                Filename}, null, null, new bool[] { true, true }); };
             // The wrapper delegate is kept alongside its object because a new lambda would not
             // compare equal to it, and Filecreated -= needs the exact instance that was added.
             _lateFilecreatedHandlers.Add(new KeyValuePair<object, FilecreatedEventHandler>(Hvem, handler));
@@ -143,8 +143,7 @@ namespace ValvoTra
                 // The notify filter is reset on every Path assignment, so any filter set directly
                 // on the watcher beforehand is overwritten with file name, directory name, size
                 // and last-write changes.
-                NwsEmlwatch.NotifyFilter = ((NotifyFilters.FileName | NotifyFilters.DirectoryName) 
-                            | (NotifyFilters.Size | NotifyFilters.LastWrite));
+                NwsEmlwatch.NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.Size | NotifyFilters.LastWrite;
                 // FileSystemWatcher rejects a path that is not an existing directory, so an
                 // invalid value throws here after the notify filter has already been changed.
                 NwsEmlwatch.Path = value;
@@ -188,11 +187,11 @@ namespace ValvoTra
 
         private void NwsEmlwatch_Changed(object sender, FileSystemEventArgs e)
         {
-            FilechangedEvent?.Invoke(e.FullPath.ToString(), e.Name.ToString());
+            FilechangedEvent?.Invoke(e.FullPath, e.Name);
         }
         private void NwsEmlwatch_Created(object sender, FileSystemEventArgs e)
         {
-            FilecreatedEvent?.Invoke(e.FullPath.ToString(), e.Name.ToString());
+            FilecreatedEvent?.Invoke(e.FullPath, e.Name);
         }
 
         /// <summary>
@@ -216,7 +215,7 @@ namespace ValvoTra
         }
         private void NwsEmlwatch_Renamed(object sender, RenamedEventArgs e)
         {
-            FilerenamedEvent?.Invoke(e.FullPath.ToString(), e.Name.ToString(), e.OldFullPath.ToString(), e.OldName);
+            FilerenamedEvent?.Invoke(e.FullPath, e.Name, e.OldFullPath, e.OldName);
         }
     }
 }
